@@ -96,6 +96,7 @@ public static class IControl
     
     static float doubleClickTime;
     static int doubleClickFrame;
+    static float previousClickTime;
 
     /// <summary>
     /// Waits for a full press and release, of either Submit or the left mouse button, or for
@@ -150,11 +151,12 @@ public static class IControl
 
     public static bool GetMouseButtonDown(int button)
     {
-        // Records the time and frame of every click so GetMouseDoubleButtonDown can measure from
-        // it.
+        // Records the time and frame of every click, once a frame, keeping the click before it so
+        // GetMouseDoubleButtonDown can measure from that one.
         bool result = Mode == Modes.Cursor && InputHandler.GetMouseButtonDown(button);
-        if (result == true)
+        if (result == true && doubleClickFrame < Time.frameCount)
         {
+            previousClickTime = doubleClickTime;
             doubleClickTime = Time.time;
             doubleClickFrame = Time.frameCount;
         }
@@ -178,8 +180,8 @@ public static class IControl
     }
     
     /// <summary>
-    /// True only for a second click within 0.5 s of the previous one and on a later frame; a click
-    /// in the same frame as the recorded one starts a new pair instead.
+    /// True only for a second click within 0.5 s of the previous one, made on an earlier frame,
+    /// whether or not GetMouseButtonDown has already recorded this one.
     /// </summary>
     public static bool GetMouseDoubleButtonDown(int button)
     {
@@ -189,10 +191,16 @@ public static class IControl
             const float time = 0.5f;
 
             float currentClickTime = Time.time;
-            float clickTimeDelta = currentClickTime - doubleClickTime;
-            if (clickTimeDelta < time && clickTimeDelta > 0 && doubleClickFrame < Time.frameCount)
+            if (doubleClickFrame < Time.frameCount)
+            {
+                previousClickTime = doubleClickTime;
+            }
+
+            float clickTimeDelta = currentClickTime - previousClickTime;
+            if (clickTimeDelta < time && clickTimeDelta > 0)
             {
                 // Reset so a third quick click does not count as another double click.
+                doubleClickFrame = Time.frameCount;
                 doubleClickTime = 0;
                 return result;
             }

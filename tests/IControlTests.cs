@@ -90,6 +90,12 @@ public class IControlTests : Scene
         Assert.True(Click());
         Assert.False(Click());
 
+        // Another caller asking for the button earlier in the same frame does not hide it.
+        Frames(8);
+        Assert.False(Click(IControl.GetPrimaryButtonDown));
+        Assert.True(Click(IControl.GetPrimaryButtonDown));
+        Assert.False(Click(IControl.GetPrimaryButtonDown));
+
         IControl.SetMode(IControl.Modes.Joypad);
         Input.SetMouseButton(0, true);
         Frames(1);

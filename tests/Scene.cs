@@ -58,11 +58,15 @@ public abstract class Scene
         Pad.SetValue(control, 0);
     }
 
-    /// <summary>Clicks the left mouse button: down for one frame, then up for one.</summary>
-    protected static bool Click()
+    /// <summary>
+    /// Clicks the left mouse button: down for one frame, then up for one; an earlier query of the
+    /// frame may be passed.
+    /// </summary>
+    protected static bool Click(System.Func<bool> earlier = null)
     {
         Input.SetMouseButton(0, true);
         Frames(1);
+        earlier?.Invoke();
         var doubleClick = IControl.GetMouseDoubleButtonDown(0);
         Input.SetMouseButton(0, false);
         Frames(1);
