@@ -180,27 +180,21 @@ public static class IControl
     }
     
     /// <summary>
-    /// True only for a second click within 0.5 s of the previous one, made on an earlier frame,
-    /// whether or not GetMouseButtonDown has already recorded this one.
+    /// True only for a second click within 0.5 s of the previous one, made on an earlier frame;
+    /// the click is recorded through GetMouseButtonDown, once a frame, whoever asks first.
     /// </summary>
     public static bool GetMouseDoubleButtonDown(int button)
     {
-        bool result = Mode == Modes.Cursor && InputHandler.GetMouseButtonDown(button);
+        bool result = Mode == Modes.Cursor && GetMouseButtonDown(button);
         if (result == true)
         {
             const float time = 0.5f;
 
             float currentClickTime = Time.time;
-            if (doubleClickFrame < Time.frameCount)
-            {
-                previousClickTime = doubleClickTime;
-            }
-
             float clickTimeDelta = currentClickTime - previousClickTime;
             if (clickTimeDelta < time && clickTimeDelta > 0)
             {
                 // Reset so a third quick click does not count as another double click.
-                doubleClickFrame = Time.frameCount;
                 doubleClickTime = 0;
                 return result;
             }
