@@ -84,13 +84,13 @@ public static class IControl
         var canvases = GameObject.FindObjectsOfType<Canvas>();
         foreach (var canvas in canvases)
         {
-            var bin = canvas.GetComponent<CanvasGroup>();
-            if (bin == null)
+            var canvasGroup = canvas.GetComponent<CanvasGroup>();
+            if (canvasGroup == null)
             {
-                bin = canvas.gameObject.AddComponent<CanvasGroup>();
+                canvasGroup = canvas.gameObject.AddComponent<CanvasGroup>();
             }
 
-            bin.blocksRaycasts = false;
+            canvasGroup.blocksRaycasts = false;
         }
     }
     

@@ -53,10 +53,10 @@ public class InControlSelectionManager : MonoBehaviour
     InControlSelectable FindCandidate(InControlSelectable previous, Vector2 direction, float tolerance)
     {
         return selectables
-            .Where(current => 
-                current != previous && 
-                current.IsSelectable && 
-                IsDirectionMatching(current, previous, direction, tolerance))
+            .Where(candidate => 
+                candidate != previous && 
+                candidate.IsSelectable && 
+                IsDirectionMatching(candidate, previous, direction, tolerance))
             .OrderBy(e => GetDistance(e, previous))
             .FirstOrDefault();
     }
