@@ -94,8 +94,8 @@ public static class IControl
         }
     }
     
-    static float doubleClickTime;
-    static int doubleClickFrame;
+    static float lastClickTime;
+    static int lastClickFrame;
     static float previousClickTime;
 
     /// <summary>
@@ -154,11 +154,11 @@ public static class IControl
         // Records the time and frame of every click, once a frame, keeping the click before it so
         // GetMouseDoubleButtonDown can measure from that one.
         bool result = Mode == Modes.Cursor && InputHandler.GetMouseButtonDown(button);
-        if (result == true && doubleClickFrame < Time.frameCount)
+        if (result == true && lastClickFrame < Time.frameCount)
         {
-            previousClickTime = doubleClickTime;
-            doubleClickTime = Time.time;
-            doubleClickFrame = Time.frameCount;
+            previousClickTime = lastClickTime;
+            lastClickTime = Time.time;
+            lastClickFrame = Time.frameCount;
         }
 
         return result;
@@ -188,20 +188,20 @@ public static class IControl
         bool result = Mode == Modes.Cursor && GetMouseButtonDown(button);
         if (result == true)
         {
-            const float time = 0.5f;
+            const float maxClickInterval = 0.5f;
 
             float currentClickTime = Time.time;
             float clickTimeDelta = currentClickTime - previousClickTime;
-            if (clickTimeDelta < time && clickTimeDelta > 0)
+            if (clickTimeDelta < maxClickInterval && clickTimeDelta > 0)
             {
                 // Reset so a third quick click does not count as another double click.
-                doubleClickTime = 0;
+                lastClickTime = 0;
                 return result;
             }
             else
             {
-                doubleClickFrame = Time.frameCount;
-                doubleClickTime = Time.time;
+                lastClickFrame = Time.frameCount;
+                lastClickTime = Time.time;
             }
         }
 
